@@ -309,11 +309,14 @@ using UnityEngine;
 		private static Texture2D[] textures(string name, int count)
 		{
 			Texture2D[] blank = new Texture2D[count];
-			for(int i = 0; i < count; i += 1)
-			{
-				blank[i] = new Texture2D();
-				blank[i].name = name + "_" + i;
-			}
+			for(int i = 0; i < count; i += 1) blank[i] = texture(name + "_" + i);
+			return blank;
+		}
+
+		private static Texture2D texture(string name)
+		{
+			Texture2D blank = new Texture2D();
+			blank.name = name;
 			return blank;
 		}
 
@@ -341,7 +344,7 @@ using UnityEngine;
 				else if(type == typeof(Renderer)) blank = make(field.Name, 0, 0, null).renderer;
 				else if(type == typeof(AudioSource)) blank = make(field.Name, 0, 0, null).AddComponent(typeof(AudioSource));
 				else if(type == typeof(AudioClip)) blank = clip(field.Name, 1);
-				else if(type == typeof(Texture2D)) blank = textures(field.Name, 1)[0];
+				else if(type == typeof(Texture2D)) blank = texture(field.Name);
 				if(blank != null) field.SetValue(component, blank);
 			}
 		}
