@@ -1323,8 +1323,8 @@ public class gamefield : MonoBehaviour
 
 	public void FixedUpdate()
 	{
-		// Coins, weapons and the clock run every fixed tick, even on the map; scores and settling
-		// only run on the board.
+		// Coins, weapons and the clock run every fixed tick, even on the map; scores only run on
+		// the board. On the map the board reads as not settled, so no coins game over starts there.
 		do_coin_bag();
 		do_weapons();
 		
@@ -1332,8 +1332,8 @@ public class gamefield : MonoBehaviour
 		
 		if(!on_map){
 			do_scores();
-			check_stones_in_place();
 		}
+		check_stones_in_place();
 	}
 
 	public void Update() {
