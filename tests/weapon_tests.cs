@@ -48,7 +48,7 @@ using Xunit;
 			string level = driver.run("wait 2", "click level_1", "click ready", "wait 3", "show");
 			Assert.Contains("clickable: slice [weapon weapon 0]", level);
 			Assert.Contains("text: Your new weapon charges with points.", level);
-			Assert.True(engine.scene.Any(shown => shown.name == "fx_new_clickable_stuff(Clone)"));
+			Assert.Contains("fx_new_clickable_stuff(Clone)", engine.scene.Select(shown => shown.name));
 		}
 
 		[Fact]
