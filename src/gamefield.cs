@@ -1805,7 +1805,7 @@ void update_score_gfx()
 		minutes_left = (int)((Mathf.Floor(((Time.time - start_time) - time_left) / 60) + 1) * -1);
 		
 		minutes_left = (int)((Mathf.Floor(((Time.time - start_time) - time_left) / 60) + 1) * -1);
-		seconds_left = (int)Mathf.Abs(Mathf.Round(((Time.time - start_time) - time_left) % 60));
+		seconds_left = (int)Mathf.Abs(((Time.time - start_time) - time_left) % 60);
 
 		TextMesh clock_digital_text = null;
 		

@@ -113,6 +113,16 @@ using Xunit;
 		}
 
 		[Fact]
+		public void the_clock_shows_whole_seconds_left_as_it_does_minutes()
+		{
+			driver.load();
+			driver.run("wait 2");
+			// On the map the clock stands still.
+			field.time_left = Time.time + 59.7f;
+			Assert.Contains("clock: 00  59\n", driver.run("wait 1.1", "show"));
+		}
+
+		[Fact]
 		public void an_empty_bag_ends_the_level_and_yes_plays_it_again()
 		{
 			driver.load("max level=1", "coins=1");
