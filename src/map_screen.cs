@@ -4,7 +4,7 @@ using UnityEngine;
 
 	/// <summary>
 	/// The map: each world shows its level and challenge room buttons up to gamefield.max_level, and
-	/// the world map shows the worlds reached. The ready button starts the selected place.
+	/// the map and the world map show the worlds reached. The ready button starts the selected place.
 	/// </summary>
 	[Serializable]
 	public class map_screen : MonoBehaviour
@@ -43,6 +43,8 @@ using UnityEngine;
 		public IEnumerator show_map()
 		{
 			hide_worlds();
+			for(int i = 0; i < worlds.Length; i += 1)
+				worlds[i].worldmap_button.active = gamefield.max_level >= worlds[i].open_at_level;
 			world the_world = worlds[worldNb];
 			the_world.world_gameObject.active = true;
 			the_world.world_background.active = true;

@@ -20,6 +20,20 @@ using Xunit;
 			// Rooms 0 and 1 open at levels 1 and 3, room 2 at level 6.
 			Assert.Contains("clickable: room_1 [map newlvl 1]", map);
 			Assert.DoesNotContain("room_2", map);
+			Assert.Contains("clickable: world_0 [map worldmap 0]", map);
+			Assert.DoesNotContain("world_1", map);
+			driver.load("max level=10");
+			map = driver.run("wait 2", "show");
+			Assert.Contains("clickable: world_1 [map worldmap 1]", map);
+			Assert.DoesNotContain("world_2", map);
+			map = driver.run("click world_1", "wait 1", "show");
+			Assert.Contains("clickable: level_10", map);
+			Assert.Contains("clickable: room_3", map);
+			Assert.DoesNotContain("level_11", map);
+			Assert.Contains("clickable: level_1 ", driver.run("click world_0", "wait 1", "show"));
+			driver.run("click world_1", "wait 1", "click level_10", "click ready", "wait 3");
+			Assert.Equal(10, gamefield.current_level);
+			Assert.Contains("target: 1300,", driver.run("show"));
 		}
 
 		[Fact]
