@@ -102,7 +102,8 @@ using UnityEngine;
 
 		/// <summary>
 		/// What a player would see: the level, score, coins, target and clock, the board with its
-		/// top row first, the weapons, the music, the texts on screen and what can be clicked.
+		/// top row first, the weapons, the music, sound and animation marks, the texts on screen and what
+		/// can be clicked.
 		/// </summary>
 		public static string show()
 		{
@@ -111,7 +112,8 @@ using UnityEngine;
 			screen.Append("level " + gamefield.current_level + (map.IsChallengeLevel ? " (challenge room)" : "") + ", score " +
 				field.current_score + ", coins " + field.coins + (field.paused ? ", paused" : "") + (field.menu_open ? ", menu open" : "") +
 				(field.game_over ? ", game over" : "") + "\n");
-			screen.Append("target: " + shown_text(field.next_level_score) + ", clock: " + shown_text(field.clock_digital) + "\n");
+			screen.Append("target: " + shown_text(field.next_level_score) + ", clock: " + shown_text(field.clock_digital) +
+				(field.clock_object_red.active && !field.clock_object.active ? " (red)" : "") + "\n");
 			if(field.on_map) screen.Append("on the map: world " + map.worldNb + ", selected place " + map.current_selected_place + "\n");
 			else if(field.gamefield_array[0, 0] != null)
 			{
@@ -131,6 +133,8 @@ using UnityEngine;
 			}
 			AudioSource music = field.music.GetComponent(typeof(AudioSource)) as AudioSource;
 			screen.Append("music: " + (music.isPlaying ? "playing " + music.clip.name : "off") + (field.music_button.renderer.enabled ? " (muted mark shown)" : "") + "\n");
+			screen.Append("sound: " + (field.sound_active ? "on" : "off") + (field.sound_button.renderer.enabled ? " (muted mark shown)" : "") + "\n");
+			screen.Append("animation: " + (field.animation_active ? "on" : "off") + (field.animation_button.renderer.enabled ? " (off mark shown)" : "") + "\n");
 			if(field.shutter.active) screen.Append("shutter: " + field.shutter_tex.renderer.material.mainTexture.name + "\n");
 			foreach(GameObject shown in engine.scene)
 			{
@@ -142,7 +146,7 @@ using UnityEngine;
 				if(!clickable.active || clickable.tag == "Untagged" || clickable.tag == "tile") continue;
 				button_name names = clickable.GetComponent(typeof(button_name)) as button_name;
 				screen.Append("clickable: " + clickable.name + " [" + clickable.tag + (names ? " " + names.type + " " + names.number : "") + "] at " +
-					clickable.transform.position.x + " " + clickable.transform.position.y + "\n");
+					clickable.transform.position.x + " " + clickable.transform.position.y + (find(clickable.name + "_cleared") ? " cleared" : "") + "\n");
 			}
 			return screen.ToString();
 		}
@@ -155,12 +159,19 @@ using UnityEngine;
 
 		/// <summary>
 		/// The stone's initial; $ and the value for a coin, B for a bomb coin, F for a freeze coin, #
-		/// for a lock. A cleared or empty cell is a dot.
+		/// for a lock, * for a credits piece. A cleared or empty cell is a dot.
 		/// </summary>
 		private static string cell(game_stone stone)
 		{
 			if(stone == null || stone.deleted || stone.name == null || stone.name == "empty") return ".";
 			return stone.name.Substring(0, 1) + (stone.got_coin ? "$" + stone.got_value : "") + (stone.got_bomb_coin ? "B" : "") +
-				(stone.got_freeze_coin ? "F" : "") + (stone.is_locked ? "#" : "");
+				(stone.got_freeze_coin ? "F" : "") + (stone.is_locked ? "#" : "") + (carries_credits(stone) ? "*" : "");
+		}
+
+		private static bool carries_credits(game_stone stone)
+		{
+			foreach(GameObject piece in engine.scene)
+				if(piece.name.StartsWith("credits_") && piece.transform.parent == stone.@object.transform) return true;
+			return false;
 		}
 	}
