@@ -42,9 +42,7 @@ using UnityEngine;
 
 		public IEnumerator show_map()
 		{
-			hide_worlds();
-			for(int i = 0; i < worlds.Length; i += 1)
-				worlds[i].worldmap_button.active = gamefield.max_level >= worlds[i].open_at_level;
+			show_worlds_reached();
 			world the_world = worlds[worldNb];
 			the_world.world_gameObject.active = true;
 			the_world.world_background.active = true;
@@ -63,10 +61,15 @@ using UnityEngine;
 
 		public IEnumerator show_world_map()
 		{
+			show_worlds_reached();
+			yield break;
+		}
+
+		private void show_worlds_reached()
+		{
 			hide_worlds();
 			for(int i = 0; i < worlds.Length; i += 1)
 				worlds[i].worldmap_button.active = gamefield.max_level >= worlds[i].open_at_level;
-			yield break;
 		}
 
 		private void hide_worlds()
