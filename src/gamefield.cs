@@ -2507,8 +2507,7 @@ void update_score_gfx()
 	public void save_game() { 
 			PlayerPrefs.SetInt("max level", max_level);
 			PlayerPrefs.SetInt("last score", current_score);
-			// The high score is written as the current score, the same as "last score".
-			PlayerPrefs.SetInt("highscore", current_score);
+			PlayerPrefs.SetInt("highscore", Mathf.Max(PlayerPrefs.GetInt("highscore"), current_score));
 			PlayerPrefs.SetInt("coins", coins);
 			
 			PlayerPrefs.SetInt("got slice", weapon_array[0].unlocked);

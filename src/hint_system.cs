@@ -116,17 +116,13 @@ using UnityEngine;
 			{
 				return;
 			}
-			// The x and y tests are separate, so a diagonal neighbour such as (2,3) to (3,4) still
-			// counts as short.
-			if (with.x == switcher.x + 1 || with.x == switcher.x - 1 || with.x == switcher.x)
+			// A diagonal neighbour such as (2,3) to (3,4) still counts as short.
+			if ((with.x == switcher.x + 1 || with.x == switcher.x - 1 || with.x == switcher.x) && (with.y == switcher.y + 1f || with.y == switcher.y - 1f || with.y == switcher.y))
 			{
-				if (with.y == switcher.y + 1f || with.y == switcher.y - 1f || with.y == switcher.y)
+				amount_of_short_moves = checked(amount_of_short_moves + 1);
+				if (amount_of_short_moves >= 3)
 				{
-					amount_of_short_moves = checked(amount_of_short_moves + 1);
-					if (amount_of_short_moves >= 3)
-					{
-						open_hint(3);
-					}
+					open_hint(3);
 				}
 			}
 			else
