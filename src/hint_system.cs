@@ -45,7 +45,6 @@ using UnityEngine;
 
 		public void open_hint(int the_hint)
 		{
-			hint_system hint_system = this;
             // Challenge levels never show hints, and the frame, the current hint and the GUI are
             // left untouched.
             if (map_js.IsChallengeLevel) return;
@@ -57,7 +56,7 @@ using UnityEngine;
 				hint_frame.animation.Play("zoom_in");
 			}
 			current_hint = the_hint;
-			hint_system.update_gui();
+			update_gui();
 		}
 
 		/// <summary>
@@ -66,12 +65,11 @@ using UnityEngine;
 		/// </summary>
 		public void close_hint(int the_hint)
 		{
-			hint_system hint_system = this;
 			if (the_hint == current_hint || the_hint == 0)
 			{
 				hint_frame.active = false;
 				current_hint = 0;
-				hint_system.update_gui();
+				update_gui();
 			}
 		}
 
@@ -111,15 +109,14 @@ using UnityEngine;
 		/// </summary>
 		public void check_for_short_moves(Vector2 switcher, Vector2 with)
 		{
-			bool flag = true;
-			if (people_get_it_moves == flag)
+			if (people_get_it_moves)
 			{
 				return;
 			}
 			// A diagonal neighbour such as (2,3) to (3,4) still counts as short.
 			if ((with.x == switcher.x + 1 || with.x == switcher.x - 1 || with.x == switcher.x) && (with.y == switcher.y + 1f || with.y == switcher.y - 1f || with.y == switcher.y))
 			{
-				amount_of_short_moves = checked(amount_of_short_moves + 1);
+				amount_of_short_moves += 1;
 				if (amount_of_short_moves >= 3)
 				{
 					open_hint(3);
@@ -140,14 +137,13 @@ using UnityEngine;
 		/// </summary>
 		public void check_for_large_coins(int value)
 		{
-			bool flag = true;
-			if (people_get_it_coins == flag)
+			if (people_get_it_coins)
 			{
 				return;
 			}
 			if (value < 4)
 			{
-				small_coins_spawned = checked(small_coins_spawned + 1);
+				small_coins_spawned += 1;
 				if (small_coins_spawned >= 8)
 				{
 					open_hint(2);
@@ -155,7 +151,7 @@ using UnityEngine;
 			}
 			else
 			{
-				large_coins_spawned = checked(large_coins_spawned + 1);
+				large_coins_spawned += 1;
 				if (large_coins_spawned >= 5)
 				{
 					close_hint(2);
@@ -176,7 +172,7 @@ using UnityEngine;
 				if (map_js.IsChallengeLevel) return;
                 // i_got_a_new_weapon holds the weapon index plus 1, so 0 means no new weapon. A
                 // stored value of 3 places the effect on readys[2].
-                new_weapon_ready_fx = UnityEngine.Object.Instantiate(fx_new_clickable_stuff, gamefield_js.readys[checked(i_got_a_new_weapon - 1)].transform.position, Quaternion.identity) as GameObject;
+                new_weapon_ready_fx = UnityEngine.Object.Instantiate(fx_new_clickable_stuff, gamefield_js.readys[i_got_a_new_weapon - 1].transform.position, Quaternion.identity) as GameObject;
 				open_hint(4);
 			}
 		}
@@ -187,7 +183,7 @@ using UnityEngine;
 		/// </summary>
 		public void handle_new_weapon_hint_deactivation(int the_id)
 		{
-			if (the_id == checked(i_got_a_new_weapon - 1))
+			if (the_id == i_got_a_new_weapon - 1)
 			{
 				safely_remove_new_weapon_highlight_fx();
 				close_hint(4);
@@ -198,14 +194,14 @@ using UnityEngine;
 		public static void new_weapon(int the_new_weapon)
 		{
 			// The +1 keeps 0 free to mean no new weapon. A weapon index of 0 is stored as 1.
-			i_got_a_new_weapon = checked(the_new_weapon + 1);
+			i_got_a_new_weapon = the_new_weapon + 1;
 		}
 
 		public void safely_remove_new_weapon_highlight_fx()
 		{
 			// Unity's bool conversion is false both for null and for an already destroyed object,
 			// so this never destroys twice.
-			if ((bool)new_weapon_ready_fx)
+			if (new_weapon_ready_fx)
 			{
 				UnityEngine.Object.Destroy(new_weapon_ready_fx);
 				new_weapon_ready_fx = null;

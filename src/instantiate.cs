@@ -102,12 +102,12 @@ using UnityEngine;
 		/// </summary>
 		public void doInstantiate_click_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_click, position_obj_click.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_click, position_obj_click.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_click_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_click_with_swoosh, position_obj_click.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_click_with_swoosh, position_obj_click.transform.position, Quaternion.identity);
 		}
 
 		/// <summary>
@@ -118,114 +118,114 @@ using UnityEngine;
 		/// </summary>
 		public void doInstantiate_purple_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_purple_confetti, position_obj_purple_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_purple_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_purple_sparks, position_obj_purple_explosion_01.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_purple_confetti, position_obj_purple_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_purple_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_purple_sparks, position_obj_purple_explosion_01.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_purple_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_purple_confetti, position_obj_purple_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_purple_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_purple_sparks, position_obj_purple_explosion_02.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_purple_confetti, position_obj_purple_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_purple_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_purple_sparks, position_obj_purple_explosion_02.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_purple_03()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_purple_confetti, position_obj_purple_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_purple_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_purple_sparks, position_obj_purple_explosion_03.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_purple_confetti, position_obj_purple_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_purple_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_purple_sparks, position_obj_purple_explosion_03.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_red_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_01.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_01.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_red_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_02.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_02.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_red_03()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_03.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_03.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_red_04()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_04.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_04.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_04.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_red_confetti, position_obj_red_explosion_04.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_red_explosion_04.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_red_sparks, position_obj_red_explosion_04.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_orange_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_orange_confetti, position_obj_orange_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_orange_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_orange_sparks, position_obj_orange_explosion_01.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_orange_confetti, position_obj_orange_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_orange_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_orange_sparks, position_obj_orange_explosion_01.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_orange_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_orange_confetti, position_obj_orange_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_orange_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_orange_sparks, position_obj_orange_explosion_02.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_orange_confetti, position_obj_orange_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_orange_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_orange_sparks, position_obj_orange_explosion_02.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_orange_03()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_orange_confetti, position_obj_orange_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_orange_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_orange_sparks, position_obj_orange_explosion_03.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_orange_confetti, position_obj_orange_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_orange_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_orange_sparks, position_obj_orange_explosion_03.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_blue_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_blue_confetti, position_obj_blue_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_blue_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_blue_sparks, position_obj_blue_explosion_01.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_blue_confetti, position_obj_blue_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_blue_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_blue_sparks, position_obj_blue_explosion_01.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_blue_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_blue_confetti, position_obj_blue_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_blue_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_blue_sparks, position_obj_blue_explosion_02.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_blue_confetti, position_obj_blue_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_blue_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_blue_sparks, position_obj_blue_explosion_02.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_blue_03()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_blue_confetti, position_obj_blue_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_blue_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_blue_sparks, position_obj_blue_explosion_03.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_blue_confetti, position_obj_blue_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_blue_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_blue_sparks, position_obj_blue_explosion_03.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_green_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_green_confetti, position_obj_green_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_green_explosion_01.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_green_sparks, position_obj_green_explosion_01.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_green_confetti, position_obj_green_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_green_explosion_01.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_green_sparks, position_obj_green_explosion_01.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_green_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_green_confetti, position_obj_green_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_green_explosion_02.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_green_sparks, position_obj_green_explosion_02.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_green_confetti, position_obj_green_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_green_explosion_02.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_green_sparks, position_obj_green_explosion_02.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_green_03()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_green_confetti, position_obj_green_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj2 = UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_green_explosion_03.transform.position, Quaternion.identity) as GameObject;
-			object obj3 = UnityEngine.Object.Instantiate(obj_green_sparks, position_obj_green_explosion_03.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_green_confetti, position_obj_green_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_default_explosion, position_obj_green_explosion_03.transform.position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(obj_green_sparks, position_obj_green_explosion_03.transform.position, Quaternion.identity);
 		}
 
 		/// <summary>
@@ -234,36 +234,36 @@ using UnityEngine;
 		/// </summary>
 		public void doInstantiate_coin_appears_01()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_1coin_appears, position_obj_coin_appears_01.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_1coin_appears, position_obj_coin_appears_01.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_coin_appears_02()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_2coin_appears, position_obj_coin_appears_02.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_2coin_appears, position_obj_coin_appears_02.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_coin_appears_03()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_5coin_appears, position_obj_coin_appears_03.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_5coin_appears, position_obj_coin_appears_03.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_coin_appears_04()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_10coin_appears, position_obj_coin_appears_04.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_10coin_appears, position_obj_coin_appears_04.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_running_out_of_time()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_running_out_of_time, position_running_out_of_time.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_running_out_of_time, position_running_out_of_time.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_low_on_coins()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_low_on_coins, position_low_on_coins.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_low_on_coins, position_low_on_coins.transform.position, Quaternion.identity);
 		}
 
 		public void doInstantiate_level_up()
 		{
-			object obj = UnityEngine.Object.Instantiate(obj_level_up_applause, position_level_up.transform.position, Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(obj_level_up_applause, position_level_up.transform.position, Quaternion.identity);
 		}
 	}
