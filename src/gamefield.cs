@@ -6,7 +6,6 @@ using System;
 public class gamefield : MonoBehaviour
 {
 	private bool INTELBUILD = true;
-    #region private helpers
     private shop shop_js;
     private map_screen map_js;
 	public hint_system hint_js;
@@ -229,7 +228,6 @@ public class gamefield : MonoBehaviour
 		if(current_level == 49) this_is_finally_the_last_function_in_the_game_before_the_beta_so_yeah_credits();
 	}
 
-	#endregion
 	public void Awake() {
 		
 		// The static instance is set in Awake, so other scripts can reach it in their Start.
@@ -304,13 +302,11 @@ public class gamefield : MonoBehaviour
 		
 		// Before the swap, the two stones are pulled forward to different depths so that the
 		// moving stones draw over the grid and not into each other.
-		float temp_transform = -0.5f;
 		Vector3 temp_position = temp_switcher.@object.transform.position;
-		temp_position.z = temp_transform;
+		temp_position.z = -0.5f;
 		temp_switcher.@object.transform.position = temp_position;
-		temp_transform = -1;
 		temp_position = temp_with.@object.transform.position;
-		temp_position.z = temp_transform;
+		temp_position.z = -1;
 		temp_with.@object.transform.position = temp_position;
 		
 		gamefield_array[(int)switcher.x, (int)switcher.y] = temp_with;
@@ -345,7 +341,6 @@ public class gamefield : MonoBehaviour
 	/// </summary>
 	public int move_row_down(int x, int y, int by)
    	{
-   		bool emptyChecked = true;
    		next_possible_cpumove = Time.time + 0.5f;
 		int emptyTilesFound = 0;
 		
@@ -370,7 +365,7 @@ public class gamefield : MonoBehaviour
 	    	
 	    	// Only stones that are not flagged deleted are sent to their new cell; deleted
 	    	// placeholders stay where they are until the refill replaces them.
-	    	if(gamefield_array[x,temp_y].deleted != emptyChecked)
+	    	if(!gamefield_array[x,temp_y].deleted)
 				gamefield_array[x,temp_y].move_to(x,temp_y);
 		}
    			
@@ -464,7 +459,7 @@ public class gamefield : MonoBehaviour
 				if(this_coins_current_combo == 10) multi_indicator = multi_10;
 				if(this_coins_current_combo > 10) multi_indicator = multi_10;
 			
-				GameObject new_multi_indicator = Instantiate(multi_indicator.gameObject, bonus_p_object.transform.position + new Vector3(1, 0, 0), Quaternion.identity) as GameObject;
+				Instantiate(multi_indicator.gameObject, bonus_p_object.transform.position + new Vector3(1, 0, 0), Quaternion.identity);
 			}
 			
 			yield return new WaitForSeconds(2);
@@ -578,7 +573,6 @@ public class gamefield : MonoBehaviour
 
 	private IEnumerator destroy_blocks_set_for_delete(float delay) {
 		
-		bool target = true;
 		all_blocks_deleted = false;
 
 		// Runs before the ring sweep so a bomb explosion radiates from the bomb tile instead of
@@ -594,7 +588,7 @@ public class gamefield : MonoBehaviour
 					// every cell.
 					if(Mathf.Round(Vector2.Distance(new Vector2(land_position.x,
 						land_position.y), new Vector2(temp_x, temp_y))) == r && 
-							gamefield_destroy_mask[temp_x,temp_y] == target) {
+							gamefield_destroy_mask[temp_x,temp_y]) {
 								tile_victims_in_this_combo += 1;
 							// With quick_kill every block starts at once; otherwise each block and
 							// its delay finish before the next one starts, which paces the chain.
@@ -643,7 +637,6 @@ public class gamefield : MonoBehaviour
 			int new_tile = 0;
 			int start_empty;
 			int pos_y;
-			bool emptyChecked = true;
 			
 			// Deleted cells are counted first; this count is how many new stones the column needs
 			// on top.
@@ -654,12 +647,12 @@ public class gamefield : MonoBehaviour
 			for(start_empty = 0; start_empty < field_y; ++start_empty)
 			{
 				if(!gamefield_array[temp_x, start_empty].deleted ||
-							gamefield_array[temp_x, start_empty].deleted_checked == emptyChecked)
+							gamefield_array[temp_x, start_empty].deleted_checked)
 					continue;
 				
 				for(pos_y = start_empty; pos_y < field_y; ++pos_y)
 				{
-					if(gamefield_array[temp_x, pos_y].deleted == emptyChecked)
+					if(gamefield_array[temp_x, pos_y].deleted)
 					{
 						gamefield_array[temp_x, pos_y].deleted_checked = true;
 						continue;
@@ -670,7 +663,7 @@ public class gamefield : MonoBehaviour
 
 					//start checking after the point we could move the blocks
 					if(pos_y + empty_tiles + 1 >= field_y - 1 && gamefield_array[temp_x, pos_y - 1].name == "empty" &&
-						gamefield_array[temp_x, pos_y - 1].deleted_checked == emptyChecked) 
+						gamefield_array[temp_x, pos_y - 1].deleted_checked) 
 							empty_tiles += empty_tiles_in_col;
 					break;
 				}
@@ -1041,8 +1034,8 @@ public class gamefield : MonoBehaviour
 								  		StartCoroutine(weapon_x_slice((int)Mathf.Round(hit.transform.position.x), 
 								    	(int)Mathf.Round(hit.transform.position.y)));
 						    	else if (current_weapon == 2) //weapon meteor
-						     		StartCoroutine(weapon_meteor(Mathf.Round(hit.transform.position.x),
-						     			Mathf.Round(hit.transform.position.y)));
+						     		StartCoroutine(weapon_meteor((int)Mathf.Round(hit.transform.position.x),
+						     			(int)Mathf.Round(hit.transform.position.y)));
 						     	else if(current_weapon == 3) //weapon color swap
 						     		selected = new Vector2(Mathf.Round(hit.transform.position.x), 
 									    	Mathf.Round(hit.transform.position.y));
@@ -1149,10 +1142,10 @@ public class gamefield : MonoBehaviour
 				if(Input.GetMouseButtonDown(0)) {
 					// The click effect and the button animation play for every menu button before
 					// its action.
-					GameObject instance = Instantiate(fx_click_button, hit.transform.position, Quaternion.identity) as GameObject;
+					Instantiate(fx_click_button, hit.transform.position, Quaternion.identity);
 					hit.transform.animation.Play();
 				
-					button_clicked_js = (button_name)hit.transform.GetComponent(typeof(button_name)) as button_name;
+					button_clicked_js = (button_name)hit.transform.GetComponent(typeof(button_name));
 					
 					if(button_clicked_js.type == "menu") StartCoroutine(open_menu());
 					else if(button_clicked_js.type == "resume") {
@@ -1212,7 +1205,7 @@ public class gamefield : MonoBehaviour
 			else if(hit.transform.tag == "shopexit") {
 				
 				if(Input.GetMouseButtonDown(0)) {
-					GameObject instance = Instantiate(fx_click_button, hit.transform.position, Quaternion.identity) as GameObject;
+					Instantiate(fx_click_button, hit.transform.position, Quaternion.identity);
 					hit.transform.animation.Play();
 					
 					shop_js.exit();
@@ -1220,10 +1213,10 @@ public class gamefield : MonoBehaviour
 			}
 			else if(hit.transform.tag == "map"){
 				if(Input.GetMouseButtonDown(0)) {
-					GameObject instance = Instantiate(fx_click_button, hit.transform.position, Quaternion.identity) as GameObject;
+					Instantiate(fx_click_button, hit.transform.position, Quaternion.identity);
 					hit.transform.animation.Play();
 				
-					button_clicked_js = (button_name)hit.transform.GetComponent(typeof(button_name)) as button_name;
+					button_clicked_js = (button_name)hit.transform.GetComponent(typeof(button_name));
 					
 					// Map buttons are passed on to map_screen with their type and number; shop and
 					// reset always pass 0.
@@ -1468,13 +1461,13 @@ public class gamefield : MonoBehaviour
 			{
 				// Fraction of the level target already earned. For example, a target of 1000 with
 				// 400 still needed gives |1000 - 400| / 1000 = 0.6. It is capped at 1.
-				float time_progress_done = Mathf.Min(Mathf.Abs((float)next_level_scores[current_level] -
+				float progress_done = Mathf.Min(Mathf.Abs((float)next_level_scores[current_level] -
 					((float)next_lvl_score - (float)current_score))
 					/ next_level_scores[current_level], 1);
 			
 				Vector3 temp_transform;
 				temp_transform = progress_bar.transform.localScale;
-				temp_transform.x = time_progress_done;
+				temp_transform.x = progress_done;
 				progress_bar.transform.localScale = temp_transform;
 				
 				// The level completes only when the board is calm: no running combo, no weapon,
@@ -1486,12 +1479,11 @@ public class gamefield : MonoBehaviour
 			}
 			else
 			{
-				float temp_transform = 0;
-				Vector3 temp_transform2;
+				Vector3 temp_transform;
 				
-				temp_transform2 = progress_bar.transform.localScale;
-				temp_transform2.x = temp_transform;
-				progress_bar.transform.localScale = temp_transform2;
+				temp_transform = progress_bar.transform.localScale;
+				temp_transform.x = 0;
+				progress_bar.transform.localScale = temp_transform;
 			
 				// Emptiness is judged only after the board settles; otherwise a board in
 				// mid-refill could count as cleared or lost.
@@ -1600,7 +1592,7 @@ public class gamefield : MonoBehaviour
 	private void LevelCompleted() {
 	
 		if(level_up_object) {
-			GameObject instance = Instantiate(fx_level_up) as GameObject;
+			Instantiate(fx_level_up);
 			level_up_object_renderer.enabled = true;
 			
 			level_up_object.animation.Play(level_up_ani_names[(int)Mathf.Floor(UnityEngine.Random.Range(0, level_up_ani_names.Length))]);
@@ -1625,7 +1617,7 @@ public class gamefield : MonoBehaviour
 	
 		// The number on the eighth level button of the current world is the first level of the
 		// next world. Reaching it opens the world map instead of the level map.
-		button_name temp_js = (button_name)map_js.worlds[map_js.worldNb].levels[7].level_gameObject.GetComponent(typeof(button_name)) as button_name;
+		button_name temp_js = (button_name)map_js.worlds[map_js.worldNb].levels[7].level_gameObject.GetComponent(typeof(button_name));
 		int next_world = temp_js.number;
 		
 		if(current_level >= next_world)
@@ -1749,7 +1741,7 @@ void update_score_gfx()
 		// The low-coin effect plays once, when the count steps from 10 to 9, and not on every tick
 		// below 10.
 		if(coins == 9 && temp_coins == 10) {
-			GameObject low_object =  Instantiate(fx_low_on_coins, coin_bag.transform.position, Quaternion.identity) as GameObject;
+			Instantiate(fx_low_on_coins, coin_bag.transform.position, Quaternion.identity);
 			
 		}
 		
@@ -1803,8 +1795,6 @@ void update_score_gfx()
 		
 		//Display time_left
 		minutes_left = (int)((Mathf.Floor(((Time.time - start_time) - time_left) / 60) + 1) * -1);
-		
-		minutes_left = (int)((Mathf.Floor(((Time.time - start_time) - time_left) / 60) + 1) * -1);
 		seconds_left = (int)Mathf.Abs(((Time.time - start_time) - time_left) % 60);
 
 		TextMesh clock_digital_text = null;
@@ -1852,7 +1842,7 @@ void update_score_gfx()
 			if(clock_digital) {
 				clock_digital_text = clock_digital.GetComponent(typeof(TextMesh)) as TextMesh;
 				
-				minutes_left = (int)Mathf.Max(0, minutes_left);
+				minutes_left = Mathf.Max(0, minutes_left);
 				if(minutes_left < 10) clock_digital_text.text = "0" + minutes_left;
 				else clock_digital_text.text = "" + minutes_left;
 				
@@ -1877,7 +1867,7 @@ void update_score_gfx()
 				if(clock_minutes_red) clock_minutes_red.active = true;
 				if(clock_minutes) clock_minutes.active = false;
 				
-				GameObject running_out = Instantiate(fx_running_out_of_time, clock_object_red.transform.position, Quaternion.identity) as GameObject;
+				Instantiate(fx_running_out_of_time, clock_object_red.transform.position, Quaternion.identity);
 			}
 		}
 		else
@@ -3140,7 +3130,7 @@ void update_score_gfx()
 		
 		start_with_corect_multiplier();
 		
-		GameObject slice_ani = Instantiate(x_slice_obj, new Vector3(x + 0.5f, y + 0.5f, -3),Quaternion.identity) as GameObject;
+		Instantiate(x_slice_obj, new Vector3(x + 0.5f, y + 0.5f, -3),Quaternion.identity);
 
 
 		// The cross grows one cell per step in all four directions from the clicked tile. Each
@@ -3171,7 +3161,7 @@ void update_score_gfx()
 		Destroy(meteor);
 	}
 			
-	private IEnumerator weapon_meteor (object x, object y) {
+	private IEnumerator weapon_meteor (int x, int y) {
 		
 		weapon_active = true;
 		weapon_array[1].current_points = 0;
@@ -3181,7 +3171,7 @@ void update_score_gfx()
 		
 		// The colour is read once before the loop, so tiles that change during the meteor strikes
 		// do not affect which ones are hit.
-		string search_for = gamefield_array[Convert.ToInt32(x), Convert.ToInt32(y)].name;
+		string search_for = gamefield_array[x, y].name;
 		
 		for(int temp_x = 0; temp_x < field_x; ++temp_x)
 		{
@@ -3252,7 +3242,7 @@ void update_score_gfx()
 		
 		start_with_corect_multiplier();
 		
-		GameObject nova_ani = Instantiate(supernova_obj, new Vector3(x + 0.5f, y + 0.5f, -3), Quaternion.identity) as GameObject;
+		Instantiate(supernova_obj, new Vector3(x + 0.5f, y + 0.5f, -3), Quaternion.identity);
 	
 		// The supernova destroys rings 0..3 around the tile, one ring per supernova_delay_tiles.
 		for(int r = 0; r < 4; ++r) {
@@ -3308,7 +3298,7 @@ void update_score_gfx()
 					
 					gamefield_array[temp_x,temp_y].@object = Instantiate(
 						gamefield_array[temp_x,temp_y].graphic, 
-						new Vector3((float)temp_x, (float)temp_y, 0),
+						new Vector3(temp_x, temp_y, 0),
 					    Quaternion.identity) as GameObject;
 
 					if(gamefield_array[temp_x,temp_y].got_value == 1)
